@@ -84,11 +84,11 @@ namespace VoiceEditor
 			new PhoneticEdit.Phonetic(1,"ご","ゴ","コ゜"), new PhoneticEdit.Phonetic(0,"ざ","",""), new PhoneticEdit.Phonetic(0,"じ","",""), new PhoneticEdit.Phonetic(0,"ず","",""), new PhoneticEdit.Phonetic(0,"ぜ","",""), new PhoneticEdit.Phonetic(0,"ぞ","",""), new PhoneticEdit.Phonetic(0,"だ","",""), new PhoneticEdit.Phonetic(0,"","",""), new PhoneticEdit.Phonetic(0,"","",""), new PhoneticEdit.Phonetic(0,"で","",""),
 			new PhoneticEdit.Phonetic(0,"ど","",""), new PhoneticEdit.Phonetic(0,"ば","",""), new PhoneticEdit.Phonetic(0,"び","",""), new PhoneticEdit.Phonetic(0,"ぶ","",""), new PhoneticEdit.Phonetic(0,"べ","",""), new PhoneticEdit.Phonetic(0,"ぼ","",""), new PhoneticEdit.Phonetic(0,"ぱ","",""), new PhoneticEdit.Phonetic(2,"ぴ","ピ","_ピ"), new PhoneticEdit.Phonetic(2,"ぷ","プ","_プ"), new PhoneticEdit.Phonetic(0,"ぺ","",""),
 			new PhoneticEdit.Phonetic(0,"ぽ","",""), new PhoneticEdit.Phonetic(0,"きゃ","",""), new PhoneticEdit.Phonetic(0,"きゅ","",""), new PhoneticEdit.Phonetic(0,"きぇ","",""), new PhoneticEdit.Phonetic(0,"きょ","",""), new PhoneticEdit.Phonetic(0,"しゃ","",""), new PhoneticEdit.Phonetic(2,"しゅ","シュ","_シュ"), new PhoneticEdit.Phonetic(0,"しぇ","",""), new PhoneticEdit.Phonetic(0,"しょ","",""), new PhoneticEdit.Phonetic(0,"ちゃ","",""),
-			new PhoneticEdit.Phonetic(0,"ちゅ","",""), new PhoneticEdit.Phonetic(2,"ちぇ","チュ","_チュ"), new PhoneticEdit.Phonetic(0,"ちょ","",""), new PhoneticEdit.Phonetic(0,"にゃ","",""), new PhoneticEdit.Phonetic(0,"にゅ","",""), new PhoneticEdit.Phonetic(0,"なぇ","",""), new PhoneticEdit.Phonetic(0,"にょ","",""), new PhoneticEdit.Phonetic(0,"ひゃ","",""), new PhoneticEdit.Phonetic(0,"ひゅ","",""), new PhoneticEdit.Phonetic(0,"ひぇ","",""),
+			new PhoneticEdit.Phonetic(2,"ちゅ","チュ","_チュ"), new PhoneticEdit.Phonetic(0,"ちぇ","",""), new PhoneticEdit.Phonetic(0,"ちょ","",""), new PhoneticEdit.Phonetic(0,"にゃ","",""), new PhoneticEdit.Phonetic(0,"にゅ","",""), new PhoneticEdit.Phonetic(0,"にぇ","",""), new PhoneticEdit.Phonetic(0,"にょ","",""), new PhoneticEdit.Phonetic(0,"ひゃ","",""), new PhoneticEdit.Phonetic(0,"ひゅ","",""), new PhoneticEdit.Phonetic(0,"ひぇ","",""),
 			new PhoneticEdit.Phonetic(0,"ひょ","",""), new PhoneticEdit.Phonetic(0,"みゃ","",""), new PhoneticEdit.Phonetic(0,"みゅ","",""), new PhoneticEdit.Phonetic(0,"みぇ","",""), new PhoneticEdit.Phonetic(0,"みょ","",""), new PhoneticEdit.Phonetic(0,"りゃ","",""), new PhoneticEdit.Phonetic(0,"りゅ","",""), new PhoneticEdit.Phonetic(0,"りぇ","",""), new PhoneticEdit.Phonetic(0,"りょ","",""), new PhoneticEdit.Phonetic(1,"ぎゃ","ギャ","キ゜ャ"),
 			new PhoneticEdit.Phonetic(1,"ぎゅ","ギュ","キ゜ュ"), new PhoneticEdit.Phonetic(1,"ぎぇ","ギェ","キ゜ェ"), new PhoneticEdit.Phonetic(1,"ぎょ","ギョ","キ゜ョ"), new PhoneticEdit.Phonetic(0,"じゃ","",""), new PhoneticEdit.Phonetic(0,"じゅ","",""), new PhoneticEdit.Phonetic(0,"じぇ","",""), new PhoneticEdit.Phonetic(0,"じょ","",""), new PhoneticEdit.Phonetic(0,"","",""), new PhoneticEdit.Phonetic(0,"うぃ","",""), new PhoneticEdit.Phonetic(0,"うぇ","",""),
 			new PhoneticEdit.Phonetic(0,"うぉ","",""), new PhoneticEdit.Phonetic(0,"つぁ","",""), new PhoneticEdit.Phonetic(2,"つぃ","ツィ","_ツィ"), new PhoneticEdit.Phonetic(0,"つぇ","",""), new PhoneticEdit.Phonetic(0,"つぉ","",""), new PhoneticEdit.Phonetic(0,"ふぁ","",""), new PhoneticEdit.Phonetic(2,"ふぃ","フィ","_フィ"), new PhoneticEdit.Phonetic(0,"ふぇ","",""), new PhoneticEdit.Phonetic(0,"ふぉ","",""), new PhoneticEdit.Phonetic(0,"びゃ","",""),
-			new PhoneticEdit.Phonetic(0,"びゅ","",""), new PhoneticEdit.Phonetic(0,"びぇ","",""), new PhoneticEdit.Phonetic(0,"ぴょ","",""), new PhoneticEdit.Phonetic(0,"ぴゃ","",""), new PhoneticEdit.Phonetic(0,"ぴゅ","",""), new PhoneticEdit.Phonetic(0,"ぴぇ","",""), new PhoneticEdit.Phonetic(0,"ぴょ","",""), new PhoneticEdit.Phonetic(2,"すぃ","スィ","_スィ"), new PhoneticEdit.Phonetic(2,"てぃ","ティ","_ティ"), new PhoneticEdit.Phonetic(0,"ずぃ","",""),
+			new PhoneticEdit.Phonetic(0,"びゅ","",""), new PhoneticEdit.Phonetic(0,"びぇ","",""), new PhoneticEdit.Phonetic(0,"びょ","",""), new PhoneticEdit.Phonetic(0,"ぴゃ","",""), new PhoneticEdit.Phonetic(0,"ぴゅ","",""), new PhoneticEdit.Phonetic(0,"ぴぇ","",""), new PhoneticEdit.Phonetic(0,"ぴょ","",""), new PhoneticEdit.Phonetic(2,"すぃ","スィ","_スィ"), new PhoneticEdit.Phonetic(2,"てぃ","ティ","_ティ"), new PhoneticEdit.Phonetic(0,"ずぃ","",""),
 			new PhoneticEdit.Phonetic(0,"でぃ","",""), new PhoneticEdit.Phonetic(2,"とぅ","トゥ","_トゥ"), new PhoneticEdit.Phonetic(0,"どぅ","",""), new PhoneticEdit.Phonetic(0,"でゅ","",""), new PhoneticEdit.Phonetic(0,"てゅ","",""), new PhoneticEdit.Phonetic(3,"。","",""), new PhoneticEdit.Phonetic(3,"？","",""), new PhoneticEdit.Phonetic(3,"、","",""), new PhoneticEdit.Phonetic(3,",","",""), new PhoneticEdit.Phonetic(3,";","",""),
 			new PhoneticEdit.Phonetic(3,"/","",""), new PhoneticEdit.Phonetic(3,"+","",""), new PhoneticEdit.Phonetic(4,"<N","",""), new PhoneticEdit.Phonetic(4,"<K","",""), new PhoneticEdit.Phonetic(4,">","",""), new PhoneticEdit.Phonetic(5,"0","",""), new PhoneticEdit.Phonetic(5,"1","",""), new PhoneticEdit.Phonetic(5,"2","",""), new PhoneticEdit.Phonetic(5,"3","",""), new PhoneticEdit.Phonetic(5,"4","",""),
 			new PhoneticEdit.Phonetic(5,"5","",""), new PhoneticEdit.Phonetic(5,"6","",""), new PhoneticEdit.Phonetic(5,"7","",""), new PhoneticEdit.Phonetic(5,"8","",""), new PhoneticEdit.Phonetic(5,"9","",""), new PhoneticEdit.Phonetic(5,"-","",""), new PhoneticEdit.Phonetic(5,".","","")
@@ -550,7 +550,7 @@ namespace VoiceEditor
 							{
 								break;
 							}
-							if (text.StartsWith(text2))
+							if (text.StartsWith(text2, StringComparison.Ordinal))
 							{
 								tone.SymbolIndex = i;
 								tone.Variation = j;
@@ -768,6 +768,11 @@ namespace VoiceEditor
 					}
 				}
 				this.toneList.RemoveAt(this.currentPositionIndex);
+				// 末尾を削除した場合は、新しい末尾を編集位置とする（空になれば -1）
+				if (this.currentPositionIndex >= this.toneList.Count)
+				{
+					this.currentPositionIndex = this.toneList.Count - 1;
+				}
 				this.RecalcLayout();
 				return true;
 			}

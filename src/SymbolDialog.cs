@@ -776,6 +776,10 @@ namespace VoiceEditor
 
 			// 現在選択しようとしているトーンを選択
 			PhoneticEdit.Tone tone = this.phoneticEdit.GetCurrentTone();
+			// 発音記号がすべて削除された場合は、選択するトーンがない
+			if(tone == null) {
+				return;
+			}
 			// Reverses the cell-to-index mapping in GetSelectedSymbol. Indices 1–80 fill table 0
 			// column by column in runs of 5, 81–144 fill table 1 in runs of 4, 145–151 are the
 			// sentence breaks, 152–154 the tags and 155 upward table 4. For example, 87 gives
