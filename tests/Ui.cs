@@ -53,7 +53,13 @@ namespace VoiceEditor.Tests
 			Press(edit, index, 3, MouseButtons.Right);
 			ContextMenuStrip menu = Field<ContextMenuStrip>(edit, "contextMenuStrip");
 			menu.Close();
-			menu.Items.Find(item == "編集" ? "editMenuItem" : "deleteMenuItem", false)[0].PerformClick();
+			foreach (ToolStripItem menuItem in menu.Items)
+			{
+				if (menuItem.Text == item)
+				{
+					menuItem.PerformClick();
+				}
+			}
 		}
 
 		/// <summary>
