@@ -164,6 +164,15 @@ namespace VoiceEditor
 			{
 				components.Dispose();
 			}
+			if (disposing)
+			{
+				this.yellowBitmap.Dispose();
+				this.redBitmap.Dispose();
+				this.grayBitmap.Dispose();
+				this.skyBitmap.Dispose();
+				this.pronounceFont.Dispose();
+				this.centerMidFormat.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 
@@ -495,6 +504,7 @@ namespace VoiceEditor
 			{
 				SymbolDialog symbolDialog = new SymbolDialog(this, this.phonetics);
 				symbolDialog.ShowDialog(this);
+				symbolDialog.Dispose();
 			}
 		}
 

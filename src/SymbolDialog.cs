@@ -161,6 +161,11 @@ namespace VoiceEditor
 			if(disposing && (components != null)) {
 				components.Dispose();
 			}
+			if(disposing) {
+				this.pronounceFont.Dispose();
+				this.centerMidFormat.Dispose();
+				this.leftMidFormat.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 		#endregion
