@@ -527,20 +527,20 @@ namespace VoiceEditor
 			this.editPanel.Location = new Point(0, 0);
 			this.toneList.Clear();
 
-			int num = 0;
-			while (num < phoneticString.Length)
+			int position = 0;
+			while (position < phoneticString.Length)
 			{
-				string text = phoneticString.Substring(num);
+				string rest = phoneticString.Substring(position);
 				PhoneticEdit.Tone tone = new PhoneticEdit.Tone();
 				// An apostrophe marks the accent of the tone before it; a leading apostrophe has
 				// no tone to attach to and is dropped.
-				if (text.StartsWith("'"))
+				if (rest.StartsWith("'"))
 				{
 					if (this.toneList.Count > 0)
 					{
 						this.toneList[this.toneList.Count - 1].Accent = true;
 					}
-					num++;
+					position++;
 				}
 				else
 				{
@@ -552,19 +552,19 @@ namespace VoiceEditor
 					{
 						for (int j = 0; j < 3; j++)
 						{
-							string text2 = this.phonetics[i].Symbols[j];
+							string symbol = this.phonetics[i].Symbols[j];
 							// Every Symbols array has exactly three slots; an empty slot ends that
 							// entry's variants, so an entry with an empty first symbol can never
 							// be matched.
-							if (text2 == "")
+							if (symbol == "")
 							{
 								break;
 							}
-							if (text.StartsWith(text2, StringComparison.Ordinal))
+							if (rest.StartsWith(symbol, StringComparison.Ordinal))
 							{
 								tone.SymbolIndex = i;
 								tone.Variation = j;
-								num += text2.Length;
+								position += symbol.Length;
 								break;
 							}
 						}
@@ -577,7 +577,7 @@ namespace VoiceEditor
 					// at a time and adds no tone.
 					if (tone.SymbolIndex == 0)
 					{
-						num++;
+						position++;
 					}
 					else
 					{
@@ -596,39 +596,39 @@ namespace VoiceEditor
 
 		public string GetPhoneticString()
 		{
-			string text = "";
-			bool flag = false;
+			string result = "";
+			bool counterPending = false;
 			foreach (PhoneticEdit.Tone current in this.toneList)
 			{
 				// Uses the stored Variation, so a voiceless or nasal variant is written back out
 				// as it was read.
-				string text2 = this.phonetics[current.SymbolIndex].Symbols[current.Variation];
-				if (text2 == "<N")
+				string symbol = this.phonetics[current.SymbolIndex].Symbols[current.Variation];
+				if (symbol == "<N")
 				{
-					text += "<NUM VAL=";
+					result += "<NUM VAL=";
 				}
-				else if (text2 == "<K")
+				else if (symbol == "<K")
 				{
-					text += "<NUMK VAL=";
-					flag = true;
+					result += "<NUMK VAL=";
+					counterPending = true;
 				}
 				else
 				{
 					// The first tone after "<K" that is not a digit (type 5) gets " COUNTER=" in
 					// front of it. Example: tones <K, 3, こ give "<NUMK VAL=3 COUNTER=こ".
-					if (flag && this.phonetics[current.SymbolIndex].Type != 5)
+					if (counterPending && this.phonetics[current.SymbolIndex].Type != 5)
 					{
-						text += " COUNTER=";
-						flag = false;
+						result += " COUNTER=";
+						counterPending = false;
 					}
-					text += this.phonetics[current.SymbolIndex].Symbols[current.Variation];
+					result += symbol;
 					if (current.Accent)
 					{
-						text += "'";
+						result += "'";
 					}
 				}
 			}
-			return text;
+			return result;
 		}
 
 
