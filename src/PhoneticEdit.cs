@@ -288,17 +288,17 @@ namespace VoiceEditor
 			int lineStartX = 0;	 
 			int lineStartY = 0;
 			int textNum = 0;
-			bool acc = true;	
+			bool high = true;	
 			//
 			// 各発音項目に対する描画処理
 			//
 			for (int index = 0; index < this.toneList.Count; index++)
 			{
 				// 発音記号を参照
-				Phonetic symbol = this.phonetics[this.toneList[index].SymbolIndex];
+				Phonetic phonetic = this.phonetics[this.toneList[index].SymbolIndex];
 				// Types 0 to 2 are kana and take part in the pitch line; any other type ends the
 				// current run.
-				if (symbol.Type <= 2)
+				if (phonetic.Type <= 2)
 				{
 					// 連続する発音記号の一文字目は、自身のアクセントの有無で高低を決める
 					if (textNum == 0)
@@ -308,23 +308,23 @@ namespace VoiceEditor
 						// pitch drops once the previous tone was accented and otherwise stays
 						// where it was. Example: accents F,T,F,F give low, high, low, low; all F
 						// gives low, high, high, high.
-						acc = toneList[index].Accent;
+						high = toneList[index].Accent;
 					}
 						
 					// 二文字目は、直前の一文字のアクセントの有無と逆の高低になる
 					else if (textNum == 1)
 					{
-						acc = !toneList[index - 1].Accent;
+						high = !toneList[index - 1].Accent;
 					}
 						
 					// 三文字目以降は、直前の文字にアクセントがあれば低くなる
 					else if (textNum >= 2 && toneList[index - 1].Accent == true)
 					{
-						acc = false;
+						high = false;
 					}
 						
 					// 項目矩形領域を取得
-					Rectangle rect = this.GetRectangle(index, acc ? 0 : 1);
+					Rectangle rect = this.GetRectangle(index, high ? 0 : 1);
 					int x, y;
 					// Offsetting by 5 puts the point at the centre of the 10x10 marker; the joint
 					// drawn at x - 5, y - 5 lines up with that marker.
@@ -379,18 +379,18 @@ namespace VoiceEditor
 				Rectangle textRect = this.GetRectangle(index, 3);
 				// The cell always shows Symbols[0], the base kana, whatever Variation the tone
 				// holds.
-				String text = this.phonetics[this.toneList[index].SymbolIndex].Symbols[0];
+				String text = phonetic.Symbols[0];
 
 				if (this.currentPositionIndex == index && this.currentPositionKind == 3)
 				{
 					// 発音文字列描画エリアの色を変える
 					graphics.FillRectangle(Brushes.Blue, textRect);
-					graphics.DrawString(text, this.pronounceFont, Brushes.White, (RectangleF)textRect, this.centerMidFormat);
+					graphics.DrawString(text, this.pronounceFont, Brushes.White, textRect, this.centerMidFormat);
 				}
 				else
 				{
 					graphics.FillRectangle(Brushes.White, textRect);
-					graphics.DrawString(text, this.pronounceFont, Brushes.Black, (RectangleF)textRect, this.centerMidFormat);
+					graphics.DrawString(text, this.pronounceFont, Brushes.Black, textRect, this.centerMidFormat);
 				}
 
 				// 分割線を描画
