@@ -465,16 +465,16 @@ namespace VoiceEditor
 				for(int column = 0; column < columnCount; column++) {
 					for(int row = 0; row < rowCount; row++) {
 						Rectangle rect = this.GetRectangle(table, column, row);
-						string c = this.GetCellText(table, column, row);
+						string text = this.GetCellText(table, column, row);
 						if(this.selectedTable == table && this.selectedColumn == column && this.selectedRow == row) {
 							g.FillRectangle(Brushes.Blue, rect);
 							// The break and tag tables hold long descriptions, so they are
 							// left-aligned. The other tables hold single symbols and are centred.
-							g.DrawString(c, this.pronounceFont, Brushes.White, rect, (table == 2 || table == 3) ? this.leftMidFormat : this.centerMidFormat);
+							g.DrawString(text, this.pronounceFont, Brushes.White, rect, (table == 2 || table == 3) ? this.leftMidFormat : this.centerMidFormat);
 						}
 						else {
 							g.FillRectangle(Brushes.White, rect);
-							g.DrawString(c, this.pronounceFont, Brushes.Black, rect, (table == 2 || table == 3) ? this.leftMidFormat : this.centerMidFormat);
+							g.DrawString(text, this.pronounceFont, Brushes.Black, rect, (table == 2 || table == 3) ? this.leftMidFormat : this.centerMidFormat);
 						}
 					}
 				}
@@ -482,7 +482,7 @@ namespace VoiceEditor
 				// 罫線描画
 				Rectangle leftTop = this.GetRectangle(table, 0, 0);
 				int x = leftTop.X;
-				int y = this.GetRectangle(table, 0, 0).Y;
+				int y = leftTop.Y;
 				for (int i = 0; i <= columnCount; i++) {
 					int lineX = x + i * width;
 					g.DrawLine(Pens.Black, lineX, y, lineX, y + rowCount * height);
@@ -523,10 +523,10 @@ namespace VoiceEditor
 					
 						Rectangle rect = this.GetRectangle(table, column, row);
 						if(rect.Contains(e.Location)) {
-							string s = this.GetCellText(table, column, row);
+							string text = this.GetCellText(table, column, row);
 							// Clicking an empty cell returns without changing the current
 							// selection or buttons.
-							if(s != "") {
+							if(text != "") {
 								this.selectedTable = table;
 								this.selectedColumn = column;
 								this.selectedRow = row;
